@@ -30,6 +30,17 @@ namespace GameClasses
             STARTNEXTLEVEL
         };
 
+        //the game events under the names the game's screens use:
+        public static class GameSounds
+        {
+            public const int SelectionSFX = (int)GAME_EVENTS.MENUCHANGE;
+            public const int MenuConfirmSFX = (int)GAME_EVENTS.MENUGO;
+            public const int MenuSelectionSFX = (int)GAME_EVENTS.MENUSELECT;
+            public const int InGameMenuSelectionSFX = (int)GAME_EVENTS.UNPAUSE;
+            public const int PauseSFX = (int)GAME_EVENTS.PAUSE;
+            public const int LevelStartCommSFX = (int)GAME_EVENTS.STARTNEXTLEVEL;
+        }
+
         private class Cue3D 
         {
             public Cue Cue;

@@ -45,5 +45,20 @@ namespace GameClasses
 
         //the states of the game; here they are, for fast testability!:
         public enum STATES { INTRO, MENU, PAUSED, PLAYING, CONTINUE, CREDITS, GAMEOVER, STATS, BEATGAME, CONTROLS, PLAYERCHOICE, TRIALOVER, CONFIRMEXIT };
+
+        //the same states under the names the game's screens use:
+        public const int STATE_INTRO = (int)STATES.INTRO;
+        public const int STATE_MENU = (int)STATES.MENU;
+        public const int STATE_PAUSED = (int)STATES.PAUSED;
+        public const int STATE_PLAYING = (int)STATES.PLAYING;
+        public const int STATE_GAMEOVERCONTINUE = (int)STATES.CONTINUE;
+        public const int STATE_CREDITS = (int)STATES.CREDITS;
+        public const int STATE_GAMEOVER = (int)STATES.GAMEOVER;
+        public const int STATE_LEVELCOMPLETE = (int)STATES.STATS;
+        public const int STATE_FINALSCREEN = (int)STATES.BEATGAME;
+        public const int STATE_CONTROLS = (int)STATES.CONTROLS;
+        public const int STATE_GAMESELECT = (int)STATES.PLAYERCHOICE;
+        public const int STATE_TRIALMODEOVER = (int)STATES.TRIALOVER;
+        public const int STATE_EXIT_TO_TITLE_CONFIRM = (int)STATES.CONFIRMEXIT;
     }
 }

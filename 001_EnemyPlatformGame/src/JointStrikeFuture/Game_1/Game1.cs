@@ -7,11 +7,8 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
 using JointStrikeFighter;
-using JointStrikeFighter.GameClasses;
-using XNAnimation;
+using GameClasses;
 using PlayerSpace;
 using EnemySpace;
 using TerrainSpace;
@@ -136,7 +133,7 @@ namespace JointStrikeFighter
             soundManager = new GameClasses.SoundManager(this);
             levelListIndex = 0;
 
-            level = new JointStrikeFighter.GameClasses.LevelSettings();
+            level = new GameClasses.LevelSettings();
 
             int drawOrder = 10;
             water.DrawOrder = 2;
@@ -1656,6 +1653,7 @@ namespace JointStrikeFighter
             }
             level.Ground.SetEnvironment(levelDir, "terrain");
             level.Ground.LoadContent();
+            level.SetGroundAttributes();
             level.Ground.DrawOrder = 0;
             Components.Insert(0,level.Ground);
 
@@ -1669,6 +1667,7 @@ namespace JointStrikeFighter
             foreach (Enemy e in level.Enemies)
             {
                 e.Mesh = Content.Load<Model>("Enemies\\" + e.ModelName);
+                e.Initialize();
             }
             
             Enemy.terrain = level.Ground;
