@@ -27,8 +27,11 @@ namespace Microsoft.Xna.Framework
         public static Vector2 One => new Vector2(1, 1);
         public static Vector2 UnitY => new Vector2(0, 1);
 
-        public float Length() => ToNumerics().Length();
-        public void Normalize() => this = new Vector2(N.Vector2.Normalize(ToNumerics()));
+        // Length and Normalize work in double precision, as XNA's x87 code did, so that the tiny vectors
+        // of a ship's decaying momentum keep their direction instead of turning into NaN.
+        public float Length() => (float)Length64();
+        public void Normalize() { double length = Length64(); X = (float)(X / length); Y = (float)(Y / length); }
+        private double Length64() => Math.Sqrt((double)X * X + (double)Y * Y);
 
         public static float Distance(Vector2 value1, Vector2 value2) => N.Vector2.Distance(value1.ToNumerics(), value2.ToNumerics());
         public static Vector2 Max(Vector2 value1, Vector2 value2) => new Vector2(N.Vector2.Max(value1.ToNumerics(), value2.ToNumerics()));
@@ -66,8 +69,9 @@ namespace Microsoft.Xna.Framework
         public static Vector3 Forward => new Vector3(0, 0, -1);
         public static Vector3 Backward => new Vector3(0, 0, 1);
 
-        public float Length() => ToNumerics().Length();
-        public void Normalize() => this = new Vector3(N.Vector3.Normalize(ToNumerics()));
+        public float Length() => (float)Length64();
+        public void Normalize() { double length = Length64(); X = (float)(X / length); Y = (float)(Y / length); Z = (float)(Z / length); }
+        private double Length64() => Math.Sqrt((double)X * X + (double)Y * Y + (double)Z * Z);
 
         public static void Distance(ref Vector3 value1, ref Vector3 value2, out float result)
             => result = N.Vector3.Distance(value1.ToNumerics(), value2.ToNumerics());
