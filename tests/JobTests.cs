@@ -54,6 +54,8 @@ namespace JointStrikeFuture.Tests
             Assert.Equal(GameState.STATE_PLAYING, GameState.currentState);
             Assert.Contains("cue LevelMusic", s.Output);
             Assert.Equal("Level1", s.Level.LevelName);
+            Assert.Equal(s.Level.LightPosition, s.Level.Ground.lightPosition);
+            Assert.All(s.Level.Enemies, e => Assert.Equal(e.Position, e.MobilePos));
             Assert.Equal(12, s.Level.Enemies.Count);
             Assert.Equal(6000, s.Level.Ground.heightMapInfo.heightmapHeight);
             Assert.True(s.Player1.active);
