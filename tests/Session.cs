@@ -21,10 +21,16 @@ namespace JointStrikeFuture.Tests
         /// <summary>Runs the script; the hook, if any, runs just before the pads of frame hookFrame are read.</summary>
         public static Session Run(string script, bool paid = false, int hookFrame = 0, Action<Session> hook = null)
         {
+            return Drive(script, (session, frame) => { if (frame == hookFrame) hook(session); }, paid);
+        }
+
+        /// <summary>Runs the script, calling before(session, frame) just before the pads of each frame are read.</summary>
+        public static Session Drive(string script, Action<Session, int> before, bool paid = false)
+        {
             Session session = new Session();
             TextWriter console = Console.Out;
             StringWriter output = new StringWriter();
-            Console.SetIn(new ScriptReader(script, hookFrame, () => hook(session)));
+            Console.SetIn(new ScriptReader(script, frame => before(session, frame)));
             Console.SetOut(output);
             Guide.IsTrialMode = !paid;
             try
@@ -59,21 +65,18 @@ namespace JointStrikeFuture.Tests
 
     class ScriptReader : StringReader
     {
-        private readonly int hookFrame;
-        private readonly Action hook;
+        private readonly Action<int> before;
         private int frame;
 
-        public ScriptReader(string script, int hookFrame, Action hook)
+        public ScriptReader(string script, Action<int> before)
             : base(script)
         {
-            this.hookFrame = hookFrame;
-            this.hook = hook;
+            this.before = before;
         }
 
         public override string ReadLine()
         {
-            if (++frame == hookFrame)
-                hook();
+            before(++frame);
             return base.ReadLine();
         }
     }
