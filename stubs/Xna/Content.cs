@@ -165,11 +165,6 @@ namespace Microsoft.Xna.Framework.Content
     {
         private readonly Dictionary<string, object> loaded = new Dictionary<string, object>();
 
-        public ContentManager(IServiceProvider serviceProvider)
-            : this(serviceProvider, "")
-        {
-        }
-
         public ContentManager(IServiceProvider serviceProvider, string rootDirectory)
         {
             ServiceProvider = serviceProvider;

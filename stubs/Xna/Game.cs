@@ -31,14 +31,6 @@ namespace Microsoft.Xna.Framework
         public TimeSpan ElapsedGameTime { get; private set; }
     }
 
-    public class GameServiceContainer : IServiceProvider
-    {
-        public object GetService(Type serviceType)
-        {
-            return null;
-        }
-    }
-
     public class GameComponentCollection : Collection<IGameComponent>
     {
         private readonly Game game;
@@ -64,13 +56,11 @@ namespace Microsoft.Xna.Framework
 
         public Game()
         {
-            Services = new GameServiceContainer();
-            Content = new ContentManager(Services);
+            Content = new ContentManager(null, "");
             Components = new GameComponentCollection(this);
         }
 
         public GameComponentCollection Components { get; private set; }
-        public GameServiceContainer Services { get; private set; }
         public ContentManager Content { get; set; }
         public GraphicsDevice GraphicsDevice { get { return graphicsDeviceManager.GraphicsDevice; } }
         public bool IsActive { get { return true; } }

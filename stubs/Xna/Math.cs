@@ -12,7 +12,6 @@ namespace Microsoft.Xna.Framework
         public const float PiOver4 = MathF.PI / 4f;
 
         public static float Lerp(float value1, float value2, float amount) => value1 + (value2 - value1) * amount;
-        public static float ToRadians(float degrees) => degrees * (MathF.PI / 180f);
     }
 
     public struct Vector2 : IEquatable<Vector2>
@@ -38,10 +37,7 @@ namespace Microsoft.Xna.Framework
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.X + b.X, a.Y + b.Y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.X - b.X, a.Y - b.Y);
-        public static Vector2 operator -(Vector2 a) => new Vector2(-a.X, -a.Y);
-        public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.X * b.X, a.Y * b.Y);
         public static Vector2 operator *(Vector2 a, float s) => new Vector2(a.X * s, a.Y * s);
-        public static Vector2 operator *(float s, Vector2 a) => new Vector2(a.X * s, a.Y * s);
         public static Vector2 operator /(Vector2 a, float s) => new Vector2(a.X / s, a.Y / s);
         public static bool operator ==(Vector2 a, Vector2 b) => a.X == b.X && a.Y == b.Y;
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
@@ -85,7 +81,6 @@ namespace Microsoft.Xna.Framework
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.X, -a.Y, -a.Z);
         public static Vector3 operator *(Vector3 a, Vector3 b) => new Vector3(a.X * b.X, a.Y * b.Y, a.Z * b.Z);
         public static Vector3 operator *(Vector3 a, float s) => new Vector3(a.X * s, a.Y * s, a.Z * s);
-        public static Vector3 operator *(float s, Vector3 a) => new Vector3(a.X * s, a.Y * s, a.Z * s);
         public static Vector3 operator /(Vector3 a, float s) => new Vector3(a.X / s, a.Y / s, a.Z / s);
         public static bool operator ==(Vector3 a, Vector3 b) => a.X == b.X && a.Y == b.Y && a.Z == b.Z;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
@@ -104,7 +99,6 @@ namespace Microsoft.Xna.Framework
         public static Vector4 One => new Vector4(1, 1, 1, 1);
 
         public static Vector4 operator *(Vector4 a, float s) => new Vector4(a.X * s, a.Y * s, a.Z * s, a.W * s);
-        public static Vector4 operator *(float s, Vector4 a) => a * s;
         public static bool operator ==(Vector4 a, Vector4 b) => a.X == b.X && a.Y == b.Y && a.Z == b.Z && a.W == b.W;
         public static bool operator !=(Vector4 a, Vector4 b) => !(a == b);
 
