@@ -136,10 +136,10 @@ namespace JointStrikeFighter
 			{
 				offSet = new Vector2(buttonsTex.Width / scaleDownFactor - lifeMeterTex.Width / scaleDownFactor, buttonsTex.Height / scaleDownFactor);
 			}
-			spriteBatch.Draw(powerMeterTex, new Rectangle((int)(Origin.X + CritterOffset.X / scaleDownFactor), (int)(Origin.Y + CritterOffset.Y / scaleDownFactor), (int)(354 * (P.gunPower[1] / 7)) / scaleDownFactor, 42 / scaleDownFactor), ProjectileManager.projectileColors[1]);
-			spriteBatch.Draw(powerMeterTex, new Rectangle((int)(Origin.X + LaserOffset.X / scaleDownFactor), (int)(Origin.Y + LaserOffset.Y / scaleDownFactor), (int)(354 * (P.gunPower[0] / 7)) / scaleDownFactor, 42 / scaleDownFactor), ProjectileManager.projectileColors[0]);
-			spriteBatch.Draw(powerMeterTex, new Rectangle((int)(Origin.X + ShotgunOffset.X / scaleDownFactor), (int)(Origin.Y + ShotgunOffset.Y / scaleDownFactor), (int)(354 * (P.gunPower[2] / 7)) / scaleDownFactor, 42 / scaleDownFactor), ProjectileManager.projectileColors[2]);
-			spriteBatch.Draw(powerMeterTex, new Rectangle((int)(Origin.X + PlasmaOffset.X / scaleDownFactor), (int)(Origin.Y + PlasmaOffset.Y / scaleDownFactor), (int)(354 * (P.gunPower[3] / 7)) / scaleDownFactor, 42 / scaleDownFactor), ProjectileManager.projectileColors[3]);
+			spriteBatch.Draw(powerMeterTex, new Rectangle((int)(Origin.X + CritterOffset.X / scaleDownFactor), (int)(Origin.Y + CritterOffset.Y / scaleDownFactor), (int)(354 * (P.gunPower[1] / 7f)) / scaleDownFactor, 42 / scaleDownFactor), ProjectileManager.projectileColors[1]);
+			spriteBatch.Draw(powerMeterTex, new Rectangle((int)(Origin.X + LaserOffset.X / scaleDownFactor), (int)(Origin.Y + LaserOffset.Y / scaleDownFactor), (int)(354 * (P.gunPower[0] / 7f)) / scaleDownFactor, 42 / scaleDownFactor), ProjectileManager.projectileColors[0]);
+			spriteBatch.Draw(powerMeterTex, new Rectangle((int)(Origin.X + ShotgunOffset.X / scaleDownFactor), (int)(Origin.Y + ShotgunOffset.Y / scaleDownFactor), (int)(354 * (P.gunPower[2] / 7f)) / scaleDownFactor, 42 / scaleDownFactor), ProjectileManager.projectileColors[2]);
+			spriteBatch.Draw(powerMeterTex, new Rectangle((int)(Origin.X + PlasmaOffset.X / scaleDownFactor), (int)(Origin.Y + PlasmaOffset.Y / scaleDownFactor), (int)(354 * (P.gunPower[3] / 7f)) / scaleDownFactor, 42 / scaleDownFactor), ProjectileManager.projectileColors[3]);
 			spriteBatch.Draw(buttonsTex, new Rectangle((int)Origin.X, (int)Origin.Y, buttonsTex.Width / scaleDownFactor, buttonsTex.Height / scaleDownFactor), Color.White);
 			switch (P.gunType)
 			{
