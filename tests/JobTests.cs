@@ -55,6 +55,8 @@ namespace JointStrikeFuture.Tests
             Assert.Contains("cue LevelMusic", s.Output);
             Assert.Equal("Level1", s.Level.LevelName);
             Assert.Equal(s.Level.LightPosition, s.Level.Ground.lightPosition);
+            Model terrain = (Model)typeof(TerrainSpace.Terrain).GetField("terrainMesh", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(s.Level.Ground);
+            Assert.Equal(s.Level.TerrainSpecularPower, terrain.Meshes[0].Effects[0].Parameters["SpecularPower"].Value);
             Assert.All(s.Level.Enemies, e => Assert.Equal(e.Position, e.MobilePos));
             Assert.Equal(12, s.Level.Enemies.Count);
             Assert.Equal(6000, s.Level.Ground.heightMapInfo.heightmapHeight);

@@ -408,6 +408,9 @@ namespace JointStrikeFuture.Tests
             Assert.False(map.IsOnHeightmap(new Vector3(0, 0, 10)));
             Assert.False(map.IsOnHeightmap(new Vector3(10, 0, 30)));
             Assert.Equal(100, map.GetHighestPoint());
+
+            new HeightMapInfo(heights, normals, 0.5f).GetHeightAndNormal(new Vector3(0.75f, 0, 0.5f), out float between, out Vector3 _);
+            Assert.Equal((100 + 70) / 2f, between, 3);  // a scale below one: grid point (1.5, 1)
         }
 
         [Fact]

@@ -105,8 +105,6 @@ namespace TerrainSpace
                     currentEffect.Parameters["Shininess"].SetValue(shininess);
                     currentEffect.Parameters["SpecularPower"].SetValue(specularPower);
                     currentEffect.Parameters["TerrainMaxHeight"].SetValue(-400);
-                    currentEffect.Parameters["Shininess"].SetValue(0.2f);
-                    currentEffect.Parameters["SpecularPower"].SetValue(0.2f);
 
 
                     currentEffect.End();

@@ -73,8 +73,8 @@ namespace TerrainSpace
             Vector3 positionOnHeightmap = position - heightmapPosition;
 
             // get the index of the corner of the cell we are in.
-            int cellX = (int)positionOnHeightmap.X / (int)terrainScale;
-            int cellZ = (int)positionOnHeightmap.Z / (int)terrainScale;
+            int cellX = (int)(positionOnHeightmap.X / terrainScale);
+            int cellZ = (int)(positionOnHeightmap.Z / terrainScale);
 
             // get the fractional position of the point, within the "cell" (read: position offset from the cell's 'origin')
             //then, divide by the scale we set, so it gives us a number from 0 to 1. 0 being the start of the cell, 1 being the end. In between can be anywhere.
