@@ -313,12 +313,18 @@ namespace GameClasses
         public void PlayMusic(string musicName)
         {
             musicCue.Stop(AudioStopOptions.AsAuthored);
+            musicCue.Dispose();
             musicCue = soundBank.GetCue(musicName);
             musicCue.Play();
         }
 
         public void PlayComm(string commName)
         {
+            if (commCue != null)
+            {
+                commCue.Stop(AudioStopOptions.AsAuthored);
+                commCue.Dispose();
+            }
             commCue = soundBank.GetCue(commName);
             commCue.Play();
         }

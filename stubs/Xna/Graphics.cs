@@ -225,6 +225,8 @@ namespace Microsoft.Xna.Framework.Graphics
         public void Begin(SaveStateMode saveStateMode) { }
 
         public void End() { }
+
+        public void Dispose() { }
     }
 
     public class BasicEffect : Effect

@@ -119,6 +119,9 @@ namespace Microsoft.Xna.Framework
 
         public static Quaternion CreateFromYawPitchRoll(float yaw, float pitch, float roll)
             => new Quaternion(N.Quaternion.CreateFromYawPitchRoll(yaw, pitch, roll));
+
+        public static Quaternion CreateFromAxisAngle(Vector3 axis, float angle)
+            => new Quaternion(N.Quaternion.CreateFromAxisAngle(axis.ToNumerics(), angle));
     }
 
     /// <summary>Row vectors, right-handed, translation in M41..M43 (as System.Numerics.Matrix4x4).</summary>

@@ -90,7 +90,7 @@ namespace JointStrikeFighter
 					spriteBatch.DrawString(spriteFont, "Game Over!", powerPosPlayer1, Color.Red, 0, Vector2.Zero, 0.6f, SpriteEffects.None, 0);
 				}
 
-				if (player2.active && player2.lives >= 0 && player2.continues >= 0)
+				if (player2.active && player2.lives > 0 && player2.continues >= 0)
 				{
 					drawStatus(player2, powerPosPlayer2, true);
 				}

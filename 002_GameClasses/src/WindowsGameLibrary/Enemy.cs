@@ -148,7 +148,7 @@ namespace EnemySpace
 
                         foreach (Projectile P in projectilesToHit)
                         {
-                            ProjectileManager.AddPlayerProjectile(P.Position, (P.Position - Position) * new Vector3(1, 0, 1), P.Type, P.Scale, P.Power, P.player1Projectile);
+                            ProjectileManager.AddPlayerProjectile(P.Position, (P.Position - MobilePos) * new Vector3(1, 0, 1), P.Type, P.Scale, P.Power, P.player1Projectile);
                             ProjectileManager.PlayerProjectiles.Remove(P);
                         }
 
@@ -315,6 +315,7 @@ namespace EnemySpace
             device.DrawUserPrimitives<VertexPositionColor>(PrimitiveType.LineList, points.ToArray(), 0, points.Count / 2);
             lineEffect.CurrentTechnique.Passes[0].End();
             lineEffect.End();
+            lineEffect.Dispose();
         }
         public int GetClosestKey(int x, int y, Matrix viewMatrix, Matrix projectionMatrix, GraphicsDevice graphics)
         {

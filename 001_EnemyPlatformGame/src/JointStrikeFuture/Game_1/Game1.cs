@@ -446,6 +446,7 @@ namespace JointStrikeFighter
                                 player1.lives = 4;
                                 player1.life = 100f;
                                 player1.continues = 2;
+                                player1.gunType = 0;
                                 player1.gunPower = new int[5] { 1, 1, 1, 1, 0 }; 
                                 player1.gameEnemiesKilled = 0;
                                 player1.levelEnemiesKilled = 0;
@@ -459,12 +460,14 @@ namespace JointStrikeFighter
                                 player1.lives = 4;
                                 player1.life = 100f;
                                 player1.continues = 2;
+                                player1.gunType = 0;
                                 player1.gunPower = new int[5] { 1, 1, 1, 1, 0 }; 
                                 player1.gameEnemiesKilled = 0;
                                 player1.levelEnemiesKilled = 0;
                                 player2.lives = 4;
                                 player2.life = 100f;
                                 player2.continues = 2;
+                                player2.gunType = 0;
                                 player2.gunPower = new int[5] { 1, 1, 1, 1, 0 }; 
                                 player2.gameEnemiesKilled = 0;
                                 player2.levelEnemiesKilled = 0;
@@ -1105,7 +1108,7 @@ namespace JointStrikeFighter
                             graphics.GraphicsDevice.Viewport.Height / 4),
                             Microsoft.Xna.Framework.Graphics.Color.Black,
                         0.0f,
-                        spriteFont.MeasureString("Paused") / 2,
+                        spriteFont.MeasureString("Exit?") / 2,
                         2.1f,
                         SpriteEffects.None,
                         0);
@@ -1116,7 +1119,7 @@ namespace JointStrikeFighter
                             graphics.GraphicsDevice.Viewport.Height / 4),
                             Microsoft.Xna.Framework.Graphics.Color.Red,
                         0.0f,
-                        spriteFont.MeasureString("Paused") / 2,
+                        spriteFont.MeasureString("Exit?") / 2,
                         2.0f,
                         SpriteEffects.None,
                         0);
@@ -1792,7 +1795,7 @@ namespace JointStrikeFighter
                         soundManager.PlayMusic("SpaceMusic");
                     }
                     backgroundOffset = (int)(GameCamera.CameraPos.Z - skyLaunch);
-                    water.myRotation = new Quaternion((float)Math.Min((GameCamera.CameraPos.Z - skyLaunch) / 800f, Math.PI/2.0f), 0, 0, 1);
+                    water.myRotation = Quaternion.CreateFromAxisAngle(Vector3.UnitX, (float)Math.Min((GameCamera.CameraPos.Z - skyLaunch) / 800f, Math.PI/2.0f));
                 }
             }
         }

@@ -298,19 +298,19 @@ namespace BossSpace
             D.Normalize();
 
             //now shoot:
-            if (G.fireCounter >= 0)
+            if (G.fireCounter >= 0 || G.burstPause == 0)
             {
                 switch (G.type)
                 {
                     case 1:
                         //spread! The idea is: each gun has the power to spread by n in each direction.
                         double rAngle = Math.PI / 12.0;
-                        ProjectileManager.AddEnemyProjectile(position + G.position, G.direction, G.type);
+                        ProjectileManager.AddEnemyProjectile(position + G.position, D, G.type);
                         for (int i = G.power; i > 1; i--)
                         {
                             Vector3 v = new Vector3((float)Math.Sin(rAngle * (float)i), 0.0f, -(float)Math.Cos(rAngle * (float)i));
-                            ProjectileManager.AddEnemyProjectile(position + G.position, v + G.direction, G.type);
-                            ProjectileManager.AddEnemyProjectile(position + G.position, v * new Vector3(-1.0f, 1.0f, 1.0f) + G.direction, G.type);
+                            ProjectileManager.AddEnemyProjectile(position + G.position, v + D, G.type);
+                            ProjectileManager.AddEnemyProjectile(position + G.position, v * new Vector3(-1.0f, 1.0f, 1.0f) + D, G.type);
                         }
                         break;
                     case 3:
@@ -331,7 +331,7 @@ namespace BossSpace
                         ProjectileManager.AddEnemyProjectile(position + G.position, D, G.type);
                         break;
                 }
-                soundManager.AddGunSound(G.position, D, G.type);
+                soundManager.AddGunSound(position + G.position, D, G.type);
             }
             else
                 if (G.fireCounter <= -G.burstPause)
@@ -362,7 +362,7 @@ namespace BossSpace
                                 if (p.Type != 0)
                                     toRemove.Add(p);
                                 g.life -= ProjectileManager.damages[p.Type];
-                                if (g.life < 0)
+                                if (g.life < 0 && !GunsHit.Contains(g))
                                 {
                                     soundManager.AddExplosionSound(position + g.position, g.direction, false);
                                     GunsHit.Add(g);
@@ -407,7 +407,7 @@ namespace BossSpace
                             //gotta remove it right now, right? 
                             if (p.Type != 0)//don't want to be removing it over and over again!
                                 toRemove.Add(p);
-                            if (w.life < 0)
+                            if (w.life < 0 && !WeakHit.Contains(w))
                             {
                                 soundManager.AddExplosionSound(position + w.position, p.Direction, false);
                                 WeakHit.Add(w);
@@ -461,7 +461,7 @@ namespace BossSpace
                 if (em.reload < 0.0f )
                 {
                     em.reload = this.emitterDefaultReload;
-                    ProjectileManager.ExplosionProjectiles.Add(new Projectile(position + em.position, em.direction  + (Vector3.UnitX)*((float)rand.NextDouble() - 1.0f), 6, Vector3.One * ExplosionScale, 1, true, false));
+                    ProjectileManager.ExplosionProjectiles.Add(new Projectile(position + em.position, em.direction  + (Vector3.UnitX)*((float)rand.NextDouble() - 0.5f), 6, Vector3.One * ExplosionScale, 1, true, false));
                 }
             }
         }

@@ -568,7 +568,7 @@ namespace PlayerSpace
                 ProjectileManager.PlayerProjectiles.Add(new Projectile(pos, pos + (Vector3.UnitZ * 2000.0f), 4, Vector3.One * 50.0f, 100 + i * 100, true, isPlayerOne));
                 ProjectileManager.PlayerProjectiles.Add(new Projectile(pos, pos + (Vector3.UnitZ * 2000.0f), 4, Vector3.One * 50.0f, -100 + i * -100, true, isPlayerOne));
             }
-            if (gunPower[4] > 1)
+            if (gunPower[4] > 0)
             {
                 soundManager.AddGunSound(pos, Vector3.UnitZ, 4);
             }
