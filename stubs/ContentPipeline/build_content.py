@@ -1,7 +1,7 @@
 #!/usr/bin/env python3
 # Stands in for the XNA Content Pipeline: the game's art, models and level files are gone, so this
 # script holds a readable description of every asset the game loads and writes it as an .xnb file
-# in the layout read by the XNA Framework stand-in (stubs/Xna) into 001_EnemyPlatformGame/Content/.
+# in the layout read by the XNA Framework stand-in (stubs/Xna) into JointStrikeFuture/Content/.
 # Missing art is a blank placeholder: a texture is its width and height, a font its glyph size, an
 # effect nothing, a model a few meshes with a bounding sphere. Run: python3 build_content.py
 #
@@ -13,7 +13,7 @@ import math
 import os
 import struct
 
-OUT = os.path.join(os.path.dirname(os.path.abspath(__file__)), "..", "..", "001_EnemyPlatformGame", "Content")
+OUT = os.path.join(os.path.dirname(os.path.abspath(__file__)), "..", "..", "JointStrikeFuture", "Content")
 
 # ---------------------------------------------------------------- writer helpers
 def i32(v): return struct.pack("<i", v)
