@@ -308,7 +308,7 @@ namespace BossSpace
                         ProjectileManager.AddEnemyProjectile(position + G.position, D, G.type);
                         for (int i = G.power; i > 1; i--)
                         {
-                            Vector3 v = new Vector3((float)Math.Sin(rAngle * (float)i), 0.0f, -(float)Math.Cos(rAngle * (float)i));
+                            Vector3 v = new Vector3((float)Math.Sin(rAngle * i), 0.0f, -(float)Math.Cos(rAngle * i));
                             ProjectileManager.AddEnemyProjectile(position + G.position, v + D, G.type);
                             ProjectileManager.AddEnemyProjectile(position + G.position, v * new Vector3(-1.0f, 1.0f, 1.0f) + D, G.type);
                         }

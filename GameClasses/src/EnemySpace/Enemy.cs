@@ -92,7 +92,7 @@ namespace EnemySpace
         /// <param name="gameTime">Provides a snapshot of timing values.</param>
         public void Update(GameTime gameTime)
         {
-            if (GameState.currentState == 3)
+            if (GameState.currentState == GameState.STATE_PLAYING)
             {
                 float deltaZ = UPDATE_DISTANCE + GameCamera.CameraPos.Z - Position.Z;
                
@@ -320,15 +320,15 @@ namespace EnemySpace
         public int GetClosestKey(int x, int y, Matrix viewMatrix, Matrix projectionMatrix, GraphicsDevice graphics)
         {
             int closest = 0;
-            float distances = float.MaxValue;
+            float closestDistance = float.MaxValue;
             for (int i = 0; i < PathXZ.Keys.Count; i++)
             {
                 Vector3 projection = new Vector3(PathXZ.Keys[i].Value + Position.X, 0, PathYZ.Keys[i].Value + Position.Z);
                 projection = graphics.Viewport.Project(projection, projectionMatrix, viewMatrix, Matrix.Identity);
                 float distance = Vector2.Distance(new Vector2(x, y), new Vector2(projection.X, projection.Y));
-                if (distance < distances)
+                if (distance < closestDistance)
                 {
-                    distances = distance;
+                    closestDistance = distance;
                     closest = i;
                 }
             }
@@ -360,7 +360,7 @@ namespace EnemySpace
         }
         private void DestroyMe(bool wasPlayer1)
         {
-            float deltaZ = 0 + 800 - (Position.Z - GameCamera.CameraPos.Z);
+            float deltaZ = UPDATE_DISTANCE - (Position.Z - GameCamera.CameraPos.Z);
             Vector3 dir = (new Vector3(PathXZ.Evaluate(deltaZ + 1), 0, PathYZ.Evaluate(deltaZ + 1))) - (new Vector3(PathXZ.Evaluate(deltaZ), 0, PathYZ.Evaluate(deltaZ)));
             dir.Normalize();
             if (!Stationary)

@@ -107,12 +107,9 @@ namespace GameClasses
         public List<Enemy> CloneEnemies()
         {
             List<Enemy> tempEnemies = new List<Enemy>();
-            int index;
             foreach (Enemy e in Enemies)
             {
-                tempEnemies.Add(new Enemy());
-                index = tempEnemies.Count - 1;
-                tempEnemies[index] = (Enemy)e.clone();
+                tempEnemies.Add(e.clone());
             }
             return tempEnemies;
         }

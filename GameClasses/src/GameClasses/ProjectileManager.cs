@@ -169,7 +169,7 @@ namespace GameClasses
             SparkleProjectiles.Clear();
             SmokeProjectiles.Clear();
 
-            if (GameState.currentState == 3)
+            if (GameState.currentState == GameState.STATE_PLAYING)
             {
                 UpdateProjectileList(PlayerProjectiles, gameTime, false, false);
                 UpdateProjectileList(EnemyProjectiles, gameTime, false, true);
@@ -177,7 +177,7 @@ namespace GameClasses
                 UpdateProjectileList(PowerUpProjectiles, gameTime, true, false);
                 base.Update(gameTime);
            }
-            else if (GameState.currentState == 7)
+            else if (GameState.currentState == GameState.STATE_LEVELCOMPLETE)
             {
                 UpdateProjectileList(ExplosionProjectiles, gameTime, false, false);
             }
@@ -191,7 +191,7 @@ namespace GameClasses
 
             foreach (Projectile P in pList)
             {
-                int type = isPowerUp != null&&isPowerUp!=false ? 7 : P.Type;
+                int type = isPowerUp == true ? (int)PROJECTILE_TYPES.POWERUP : P.Type;
                 switch (type)
                 {
                     case (int)PROJECTILE_TYPES.BULLET:
@@ -257,7 +257,7 @@ namespace GameClasses
                     P.Life += (float)(ProjectileManager.enemySpeeds[type] * gameTime.ElapsedGameTime.TotalSeconds);
                     if (P.Life > ProjectileManager.projectileLifes[type])
                         removeList.Add(P);
-                    else if (!double.IsNaN(P.Direction.X) && P.Type != 4)
+                    else if (!double.IsNaN(P.Direction.X) && P.Type != (int)PROJECTILE_TYPES.ROCKET)
                         P.Position += P.Direction * (float)(ProjectileManager.enemySpeeds[type] * gameTime.ElapsedGameTime.TotalSeconds);
                 }
                 else
@@ -265,7 +265,7 @@ namespace GameClasses
                     P.Life += (float)(ProjectileManager.speeds[type] * gameTime.ElapsedGameTime.TotalSeconds);
                     if (P.Life > ProjectileManager.projectileLifes[type])
                         removeList.Add(P);
-                    else if (!double.IsNaN(P.Direction.X) && P.Type != 4)
+                    else if (!double.IsNaN(P.Direction.X) && P.Type != (int)PROJECTILE_TYPES.ROCKET)
                         P.Position += P.Direction * (float)(ProjectileManager.speeds[type] * gameTime.ElapsedGameTime.TotalSeconds);
                 }
             }

@@ -163,7 +163,7 @@ namespace GameClasses
             projectileEmitter.Position = pos;
             projectileEmitter.Forward = dir;
             projectileEmitter.Up = Vector3.Up;
-            projectileEmitter.Velocity = dir * (float)ProjectileManager.speeds[type];
+            projectileEmitter.Velocity = dir * ProjectileManager.speeds[type];
 
             switch (type)
             {
@@ -194,7 +194,7 @@ namespace GameClasses
             projectileEmitter.Position = pos;
             projectileEmitter.Forward = dir;
             projectileEmitter.Up = Vector3.Up;
-            projectileEmitter.Velocity = dir * (float)ProjectileManager.speeds[type];
+            projectileEmitter.Velocity = dir * ProjectileManager.speeds[type];
 
             switch (type)
             {

@@ -220,7 +220,7 @@ namespace PlayerSpace
                 switch (GameState.currentState)
                 {
                     
-                    case 3:
+                    case GameState.STATE_PLAYING:
                         if (damageTimer > 0.0f)
                         {
                             damageTimer -= (float)gameTime.ElapsedGameTime.TotalSeconds;
@@ -300,7 +300,7 @@ namespace PlayerSpace
                 }
             }
             
-            if (GameCamera.moving && GameState.currentState == 3)
+            if (GameCamera.moving && GameState.currentState == GameState.STATE_PLAYING)
             {
                 if (isPlayerOne)
                     player1Position.Z += (float)gameTime.ElapsedGameTime.TotalSeconds * GameCamera.cameraSpeed;
@@ -387,7 +387,7 @@ namespace PlayerSpace
                 {
                     soundManager.AddPowerUpSound(pos, Vector3.UnitZ);
                     if (pp.Type != 4)
-                        gunPower[pp.Type] = Math.Min(gunPower[pp.Type] + 1, 7);
+                        gunPower[pp.Type] = Math.Min(gunPower[pp.Type] + 1, ProjectileManager.MAX_POWER);
                     else
                         gunPower[pp.Type] = Math.Min(gunPower[pp.Type] + 1, 3);
                     toRemove.Add(pp);
@@ -410,7 +410,7 @@ namespace PlayerSpace
         /// <param name="gameTime"></param>
         private void UpdateInput(Vector3 pos, GamePadState gamePadState, GamePadState previousGamePadState, GameTime gameTime)
         {
-            if (GameState.currentState != 3)
+            if (GameState.currentState != GameState.STATE_PLAYING)
             {
                 return;
             }
@@ -479,13 +479,13 @@ namespace PlayerSpace
             life = 100.0f;
             for (int i = 0; i < gunPower.Length; i++)
             {
-                gunPower[i] = (int)Math.Ceiling((float)(gunPower[i] / 2.0f));
+                gunPower[i] = (int)Math.Ceiling(gunPower[i] / 2.0f);
             }
 
             lives--;
             if (lives <= 0 && continues>=1)
             {
-                GameState.currentState = 4;
+                GameState.currentState = GameState.STATE_GAMEOVERCONTINUE;
                 GameState.currentStateTimeOut = 10.0f;
             }
             else if (lives <= 0 && continues <= 0)
@@ -510,9 +510,8 @@ namespace PlayerSpace
             switch (gunType)
             {
                 case 1:
-                    const int height = 5;
+                    const int spreadGap = 5;
                     const double angle = 2 * Math.PI / 48;
-                    int direction=1;
 
                     ProjectileManager.AddPlayerProjectile(pos, Vector3.UnitZ, gunType, Vector3.One * 15, 0, isPlayerOne);
                     if (gunPower[gunType] > 1)
@@ -523,23 +522,22 @@ namespace PlayerSpace
                     for (int i = gunPower[gunType] ; i > 2; i--)
                     {
                         Vector3 tmpPos = pos;
-                        tmpPos.X -= height*(i-gunPower[gunType]/2);
+                        tmpPos.X -= spreadGap*(i-gunPower[gunType]/2);
                         if (gunPower[gunType] % 2 != 0)
-                            tmpPos.X += height-5;
+                            tmpPos.X += spreadGap-5;
                         Vector3 dir = new Vector3((float)Math.Sin(angle * i), 0, (float)Math.Cos(angle * i));
                         ProjectileManager.AddPlayerProjectile(tmpPos, dir, gunType, Vector3.One * 15, 0, isPlayerOne);
                         ProjectileManager.AddPlayerProjectile(tmpPos, dir * new Vector3(-1,1,1), gunType, Vector3.One * 15, 0, isPlayerOne);
-                        direction*=-1;
                     }
                     break;
                 case 3:
-                    const int height2 = ENEMY_COLLISION_DAMAGE;
+                    const int rowGap = 15;
                     for (int i = gunPower[gunType]; i > 0; i--)
                     {
                         Vector3 tmpPos = pos;
-                        tmpPos.X -= height2 * (i - gunPower[gunType] / 2);
+                        tmpPos.X -= rowGap * (i - gunPower[gunType] / 2);
                         if (gunPower[gunType] % 2 != 0)
-                            tmpPos.X += height2 - 5;
+                            tmpPos.X += rowGap - 5;
 
                         ProjectileManager.AddPlayerProjectile(tmpPos, Vector3.Backward, gunType, Vector3.One *20, 0, true, isPlayerOne);
 

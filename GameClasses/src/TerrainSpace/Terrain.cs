@@ -20,7 +20,7 @@ namespace TerrainSpace
         string heightMapImage;
         string currentLevel;
 
-        //Lighting, responsibility of LevelSettingsManager
+        //Lighting, responsibility of LevelSettings
         public Vector4 lightColor = new Vector4(0.5f, 0.5f, 0.5f, 1);
         public Vector3 lightPosition = new Vector3(200, 0, 100);
         public Vector4 ambientLightColor = new Vector4(0.5f, 0.5f, 0.5f, 1);

@@ -248,12 +248,12 @@ namespace JointStrikeFighter
                         if (i != menuSelection)
                         {
                             menuSizes[i] = (float)Math.Max(0.7f ,
-                                        (double)menuSizes[i] - (double) gameTime.ElapsedGameTime.TotalSeconds*8.0);
+                                        menuSizes[i] - gameTime.ElapsedGameTime.TotalSeconds*8.0);
                         }
                         else
                         {
                             menuSizes[i] = (float)Math.Min(2.0 ,
-                                        (double)menuSizes[i] + (double) gameTime.ElapsedGameTime.TotalSeconds*8.0);
+                                        menuSizes[i] + gameTime.ElapsedGameTime.TotalSeconds*8.0);
                         }
                     }
 
@@ -938,7 +938,7 @@ namespace JointStrikeFighter
                         spriteBatch.DrawString(
                             spriteFont,
                             "Trial Mode",
-                            new Vector2(graphics.GraphicsDevice.Viewport.Width/2, (float)graphics.GraphicsDevice.Viewport.TitleSafeArea.Bottom - 30),
+                            new Vector2(graphics.GraphicsDevice.Viewport.Width/2, graphics.GraphicsDevice.Viewport.TitleSafeArea.Bottom - 30),
                             Microsoft.Xna.Framework.Graphics.Color.White,
                             0,
                             Vector2.Zero,
@@ -998,7 +998,7 @@ namespace JointStrikeFighter
                         spriteBatch.DrawString(
                             spriteFont,
                             "Trial Mode",
-                            new Vector2(graphics.GraphicsDevice.Viewport.Width / 2, (float)graphics.GraphicsDevice.Viewport.TitleSafeArea.Bottom - 30),
+                            new Vector2(graphics.GraphicsDevice.Viewport.Width / 2, graphics.GraphicsDevice.Viewport.TitleSafeArea.Bottom - 30),
                             Microsoft.Xna.Framework.Graphics.Color.White,
                             0,
                             Vector2.Zero,
@@ -1065,7 +1065,7 @@ namespace JointStrikeFighter
                             spriteFont,
                             pauseMenu[i],
                             new Vector2(graphics.GraphicsDevice.Viewport.Width / 2,
-                                (float)graphics.GraphicsDevice.Viewport.Height*0.5f + i*(float)50),
+                                graphics.GraphicsDevice.Viewport.Height*0.5f + i*50),
                             Microsoft.Xna.Framework.Graphics.Color.Black,
                             0.0f,
                             spriteFont.MeasureString(pauseMenu[i])/2,
@@ -1076,7 +1076,7 @@ namespace JointStrikeFighter
                             spriteFont,
                             pauseMenu[i],
                             new Vector2(graphics.GraphicsDevice.Viewport.Width / 2,
-                                (float)graphics.GraphicsDevice.Viewport.Height*0.5f + i*(float)50),
+                                graphics.GraphicsDevice.Viewport.Height*0.5f + i*50),
                             color,
                             0.0f,
                             spriteFont.MeasureString(pauseMenu[i]) / 2,
@@ -1138,7 +1138,7 @@ namespace JointStrikeFighter
                             spriteFont,
                             confirmMenu[i],
                             new Vector2(graphics.GraphicsDevice.Viewport.Width / 2,
-                                (float)graphics.GraphicsDevice.Viewport.Height * 0.5f + i * (float)50),
+                                graphics.GraphicsDevice.Viewport.Height * 0.5f + i * 50),
                             Microsoft.Xna.Framework.Graphics.Color.Black,
                             0.0f,
                             spriteFont.MeasureString(confirmMenu[i]) / 2,
@@ -1149,7 +1149,7 @@ namespace JointStrikeFighter
                             spriteFont,
                             confirmMenu[i],
                             new Vector2(graphics.GraphicsDevice.Viewport.Width / 2,
-                                (float)graphics.GraphicsDevice.Viewport.Height * 0.5f + i * (float)50),
+                                graphics.GraphicsDevice.Viewport.Height * 0.5f + i * 50),
                             color,
                             0.0f,
                             spriteFont.MeasureString(confirmMenu[i]) / 2,
@@ -1423,7 +1423,7 @@ namespace JointStrikeFighter
 
                     break;
 #endregion
-#region TRIALMODOVER_DRAW_CODE
+#region TRIALMODEOVER_DRAW_CODE
                 case (GameState.STATE_TRIALMODEOVER):
                     String TrialModeOver = "Trial mode over.  Continue Playing?";
                     String BuyFromMarketplace = " - Buy from Marketplace.";
@@ -1542,7 +1542,7 @@ namespace JointStrikeFighter
                             credits[i],
                             new Vector2(
                                 graphics.GraphicsDevice.Viewport.Width / 2,
-                                (float)graphics.GraphicsDevice.Viewport.Height + 50 - creditScroll + i * 80),
+                                graphics.GraphicsDevice.Viewport.Height + 50 - creditScroll + i * 80),
                             Microsoft.Xna.Framework.Graphics.Color.Black,
                             0,
                             spriteFont.MeasureString(credits[i])/2,
@@ -1554,7 +1554,7 @@ namespace JointStrikeFighter
                             credits[i],
                             new Vector2(
                                 graphics.GraphicsDevice.Viewport.Width / 2,
-                                (float)graphics.GraphicsDevice.Viewport.Height + 50 - creditScroll + i*80),
+                                graphics.GraphicsDevice.Viewport.Height + 50 - creditScroll + i*80),
                             Microsoft.Xna.Framework.Graphics.Color.Red,
                             0,
                             spriteFont.MeasureString(credits[i]) / 2,
@@ -1577,12 +1577,12 @@ namespace JointStrikeFighter
                     this.spriteBatch.Draw(controlsTex, dst, Microsoft.Xna.Framework.Graphics.Color.White);
                     spriteBatch.DrawString(spriteFont, "Controls",
                                 new Vector2(graphics.GraphicsDevice.Viewport.Width / 2,
-                                    (float)graphics.GraphicsDevice.Viewport.TitleSafeArea.Top),
+                                    graphics.GraphicsDevice.Viewport.TitleSafeArea.Top),
                                     Microsoft.Xna.Framework.Graphics.Color.Black, 0, spriteFont.MeasureString("Controls") / 2,
                                     2.1f, SpriteEffects.None, 0);
                     spriteBatch.DrawString(spriteFont, "Controls",
                                 new Vector2(graphics.GraphicsDevice.Viewport.Width / 2,
-                                    (float)graphics.GraphicsDevice.Viewport.TitleSafeArea.Top),
+                                    graphics.GraphicsDevice.Viewport.TitleSafeArea.Top),
                                     Microsoft.Xna.Framework.Graphics.Color.Red, 0, spriteFont.MeasureString("Controls") / 2,
                                         2.0f, SpriteEffects.None, 0);
 
@@ -1820,33 +1820,33 @@ namespace JointStrikeFighter
 
         private void DrawBackground()
         {
-            int x1 = (backgroundOffset % background.Height);
-            int x2 = x1 + background.Height;
-            int x3 = x1 - background.Height;
-            if (x2 > GraphicsDevice.Viewport.Height)
+            int y1 = (backgroundOffset % background.Height);
+            int y2 = y1 + background.Height;
+            int y3 = y1 - background.Height;
+            if (y2 > GraphicsDevice.Viewport.Height)
             {
-                x2 = x3 - background.Height;
+                y2 = y3 - background.Height;
             }
 
 
             spriteBatch.Begin(SpriteBlendMode.None,
                                 SpriteSortMode.BackToFront,
                                 SaveStateMode.SaveState);
-            spriteBatch.Draw(background, new Vector2(0, x1), Microsoft.Xna.Framework.Graphics.Color.White);
-            spriteBatch.Draw(background, new Vector2(0, x2), Microsoft.Xna.Framework.Graphics.Color.White);
-            spriteBatch.Draw(background, new Vector2(0, x3), Microsoft.Xna.Framework.Graphics.Color.White);
+            spriteBatch.Draw(background, new Vector2(0, y1), Microsoft.Xna.Framework.Graphics.Color.White);
+            spriteBatch.Draw(background, new Vector2(0, y2), Microsoft.Xna.Framework.Graphics.Color.White);
+            spriteBatch.Draw(background, new Vector2(0, y3), Microsoft.Xna.Framework.Graphics.Color.White);
 
-            spriteBatch.Draw(background, new Vector2(background.Width, x1), Microsoft.Xna.Framework.Graphics.Color.White);
-            spriteBatch.Draw(background, new Vector2(background.Width, x2), Microsoft.Xna.Framework.Graphics.Color.White);
-            spriteBatch.Draw(background, new Vector2(background.Width, x3), Microsoft.Xna.Framework.Graphics.Color.White);
+            spriteBatch.Draw(background, new Vector2(background.Width, y1), Microsoft.Xna.Framework.Graphics.Color.White);
+            spriteBatch.Draw(background, new Vector2(background.Width, y2), Microsoft.Xna.Framework.Graphics.Color.White);
+            spriteBatch.Draw(background, new Vector2(background.Width, y3), Microsoft.Xna.Framework.Graphics.Color.White);
 
-            spriteBatch.Draw(background, new Vector2(background.Width * 2, x1), Microsoft.Xna.Framework.Graphics.Color.White);
-            spriteBatch.Draw(background, new Vector2(background.Width * 2, x2), Microsoft.Xna.Framework.Graphics.Color.White);
-            spriteBatch.Draw(background, new Vector2(background.Width * 2, x3), Microsoft.Xna.Framework.Graphics.Color.White);
+            spriteBatch.Draw(background, new Vector2(background.Width * 2, y1), Microsoft.Xna.Framework.Graphics.Color.White);
+            spriteBatch.Draw(background, new Vector2(background.Width * 2, y2), Microsoft.Xna.Framework.Graphics.Color.White);
+            spriteBatch.Draw(background, new Vector2(background.Width * 2, y3), Microsoft.Xna.Framework.Graphics.Color.White);
 
-            spriteBatch.Draw(background, new Vector2(background.Width * 3, x1), Microsoft.Xna.Framework.Graphics.Color.White);
-            spriteBatch.Draw(background, new Vector2(background.Width * 3, x2), Microsoft.Xna.Framework.Graphics.Color.White);
-            spriteBatch.Draw(background, new Vector2(background.Width * 3, x3), Microsoft.Xna.Framework.Graphics.Color.White);
+            spriteBatch.Draw(background, new Vector2(background.Width * 3, y1), Microsoft.Xna.Framework.Graphics.Color.White);
+            spriteBatch.Draw(background, new Vector2(background.Width * 3, y2), Microsoft.Xna.Framework.Graphics.Color.White);
+            spriteBatch.Draw(background, new Vector2(background.Width * 3, y3), Microsoft.Xna.Framework.Graphics.Color.White);
             spriteBatch.End();
         }
     }

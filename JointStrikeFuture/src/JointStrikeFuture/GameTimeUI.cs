@@ -76,7 +76,7 @@ namespace JointStrikeFighter
 
 		public override void Draw(GameTime gameTime)
 		{
-			if (GameState.currentState == 3)
+			if (GameState.currentState == GameState.STATE_PLAYING)
 			{
 				Game.GraphicsDevice.RenderState.DepthBufferEnable = true;
 				lifePos = powerPosPlayer1 + new Vector2(0, powerMeterCollectionTex.Height * uIScale + 2);
@@ -136,10 +136,10 @@ namespace JointStrikeFighter
 			{
 				offSet = new Vector2(buttonsTex.Width / scaleDownFactor - lifeMeterTex.Width / scaleDownFactor, buttonsTex.Height / scaleDownFactor);
 			}
-			spriteBatch.Draw(powerMeterTex, new Rectangle((int)(Origin.X + CritterOffset.X / scaleDownFactor), (int)(Origin.Y + CritterOffset.Y / scaleDownFactor), (int)(354 * (P.gunPower[1] / 7f)) / scaleDownFactor, 42 / scaleDownFactor), ProjectileManager.projectileColors[1]);
-			spriteBatch.Draw(powerMeterTex, new Rectangle((int)(Origin.X + LaserOffset.X / scaleDownFactor), (int)(Origin.Y + LaserOffset.Y / scaleDownFactor), (int)(354 * (P.gunPower[0] / 7f)) / scaleDownFactor, 42 / scaleDownFactor), ProjectileManager.projectileColors[0]);
-			spriteBatch.Draw(powerMeterTex, new Rectangle((int)(Origin.X + ShotgunOffset.X / scaleDownFactor), (int)(Origin.Y + ShotgunOffset.Y / scaleDownFactor), (int)(354 * (P.gunPower[2] / 7f)) / scaleDownFactor, 42 / scaleDownFactor), ProjectileManager.projectileColors[2]);
-			spriteBatch.Draw(powerMeterTex, new Rectangle((int)(Origin.X + PlasmaOffset.X / scaleDownFactor), (int)(Origin.Y + PlasmaOffset.Y / scaleDownFactor), (int)(354 * (P.gunPower[3] / 7f)) / scaleDownFactor, 42 / scaleDownFactor), ProjectileManager.projectileColors[3]);
+			spriteBatch.Draw(powerMeterTex, new Rectangle((int)(Origin.X + CritterOffset.X / scaleDownFactor), (int)(Origin.Y + CritterOffset.Y / scaleDownFactor), (int)(354 * (P.gunPower[1] / (float)ProjectileManager.MAX_POWER)) / scaleDownFactor, 42 / scaleDownFactor), ProjectileManager.projectileColors[1]);
+			spriteBatch.Draw(powerMeterTex, new Rectangle((int)(Origin.X + LaserOffset.X / scaleDownFactor), (int)(Origin.Y + LaserOffset.Y / scaleDownFactor), (int)(354 * (P.gunPower[0] / (float)ProjectileManager.MAX_POWER)) / scaleDownFactor, 42 / scaleDownFactor), ProjectileManager.projectileColors[0]);
+			spriteBatch.Draw(powerMeterTex, new Rectangle((int)(Origin.X + ShotgunOffset.X / scaleDownFactor), (int)(Origin.Y + ShotgunOffset.Y / scaleDownFactor), (int)(354 * (P.gunPower[2] / (float)ProjectileManager.MAX_POWER)) / scaleDownFactor, 42 / scaleDownFactor), ProjectileManager.projectileColors[2]);
+			spriteBatch.Draw(powerMeterTex, new Rectangle((int)(Origin.X + PlasmaOffset.X / scaleDownFactor), (int)(Origin.Y + PlasmaOffset.Y / scaleDownFactor), (int)(354 * (P.gunPower[3] / (float)ProjectileManager.MAX_POWER)) / scaleDownFactor, 42 / scaleDownFactor), ProjectileManager.projectileColors[3]);
 			spriteBatch.Draw(buttonsTex, new Rectangle((int)Origin.X, (int)Origin.Y, buttonsTex.Width / scaleDownFactor, buttonsTex.Height / scaleDownFactor), Color.White);
 			switch (P.gunType)
 			{
@@ -154,15 +154,15 @@ namespace JointStrikeFighter
 			spriteBatch.Draw(buttonHighlight, new Rectangle((int)(Origin.X + buttonOffset.X / scaleDownFactor), (int)(Origin.Y + buttonOffset.Y / scaleDownFactor), buttonHighlight.Width / scaleDownFactor, buttonHighlight.Height / scaleDownFactor), Color.White);
 			spriteBatch.Draw(powerMeterTex, new Rectangle((int)(Origin.X + offSet.X + 12 / scaleDownFactor), (int)(Origin.Y + buttonsTex.Height / scaleDownFactor + lifeMeterTex.Height / scaleDownFactor - 384 / scaleDownFactor * P.life / 100f), 42 / scaleDownFactor, (int)(384 / scaleDownFactor * P.life / 100f)), Color.Red);
 			spriteBatch.Draw(lifeMeterTex, new Rectangle((int)(Origin.X + offSet.X), (int)(Origin.Y + buttonsTex.Height / scaleDownFactor), lifeMeterTex.Width / scaleDownFactor, lifeMeterTex.Height / scaleDownFactor), Color.White);
-			int temp = 1;
+			int livesDirection = 1;
 			if (flipplayer)
 			{
 				offSet.X = (buttonsTex.Width - 3 * lifeMeterTex.Width) / scaleDownFactor;
-				temp = -1;
+				livesDirection = -1;
 			}
 			for (int i = 0; i < P.lives && i < 10; i++)
 			{
-				Rectangle livesLoc = new Rectangle((int)(Origin.X + offSet.X + lifeMeterTex.Width / scaleDownFactor + (livesTex.Width / 2) * i * temp), (int)(Origin.Y + buttonsTex.Height / scaleDownFactor), (int)(livesTex.Width * uIScale) /2, (int)(livesTex.Height * uIScale) /2);
+				Rectangle livesLoc = new Rectangle((int)(Origin.X + offSet.X + lifeMeterTex.Width / scaleDownFactor + (livesTex.Width / 2) * i * livesDirection), (int)(Origin.Y + buttonsTex.Height / scaleDownFactor), (int)(livesTex.Width * uIScale) /2, (int)(livesTex.Height * uIScale) /2);
 				spriteBatch.Draw(livesTex, livesLoc, Color.White);
 			}
 		}
