@@ -14,7 +14,7 @@ using Xunit;
 
 namespace JointStrikeFuture.Tests
 {
-    /// <summary>The rules the jobs rest on: damage, lives, power-ups, projectiles, the boss, the height map, the readers.</summary>
+    /// <summary>The rules the game rests on: damage, lives, power-ups, projectiles, the boss, the height map, the readers.</summary>
     public class RulesTests
     {
         static readonly TimeSpan Step = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);

@@ -9,8 +9,8 @@ using Xunit;
 
 namespace JointStrikeFuture.Tests
 {
-    /// <summary>One test a job of the game, run from its start as the start command runs it.</summary>
-    public class JobTests
+    /// <summary>What the game does, each run from its start as the start command runs it.</summary>
+    public class GameTests
     {
         /// <summary>Plays level 1 to "Level Clear!": lane 1's guns and weak point, then the two to its right.</summary>
         static readonly string ClearLevel1 = Pad.Play + Pad.Frames(3700, "1:RightTrigger")
