@@ -92,7 +92,7 @@ namespace EnemySpace
         /// <param name="gameTime">Provides a snapshot of timing values.</param>
         public void Update(GameTime gameTime)
         {
-            if (GameState.currentState == GameState.STATE_PLAYING)
+            if (GameState.currentState == (int)GameState.STATES.PLAYING)
             {
                 float deltaZ = UPDATE_DISTANCE + GameCamera.CameraPos.Z - Position.Z;
                

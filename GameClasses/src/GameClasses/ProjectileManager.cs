@@ -169,7 +169,7 @@ namespace GameClasses
             SparkleProjectiles.Clear();
             SmokeProjectiles.Clear();
 
-            if (GameState.currentState == GameState.STATE_PLAYING)
+            if (GameState.currentState == (int)GameState.STATES.PLAYING)
             {
                 UpdateProjectileList(PlayerProjectiles, gameTime, false, false);
                 UpdateProjectileList(EnemyProjectiles, gameTime, false, true);
@@ -177,7 +177,7 @@ namespace GameClasses
                 UpdateProjectileList(PowerUpProjectiles, gameTime, true, false);
                 base.Update(gameTime);
            }
-            else if (GameState.currentState == GameState.STATE_LEVELCOMPLETE)
+            else if (GameState.currentState == (int)GameState.STATES.STATS)
             {
                 UpdateProjectileList(ExplosionProjectiles, gameTime, false, false);
             }

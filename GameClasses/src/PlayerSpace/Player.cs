@@ -220,7 +220,7 @@ namespace PlayerSpace
                 switch (GameState.currentState)
                 {
                     
-                    case GameState.STATE_PLAYING:
+                    case (int)GameState.STATES.PLAYING:
                         if (damageTimer > 0.0f)
                         {
                             damageTimer -= (float)gameTime.ElapsedGameTime.TotalSeconds;
@@ -300,7 +300,7 @@ namespace PlayerSpace
                 }
             }
             
-            if (GameCamera.moving && GameState.currentState == GameState.STATE_PLAYING)
+            if (GameCamera.moving && GameState.currentState == (int)GameState.STATES.PLAYING)
             {
                 if (isPlayerOne)
                     player1Position.Z += (float)gameTime.ElapsedGameTime.TotalSeconds * GameCamera.cameraSpeed;
@@ -410,7 +410,7 @@ namespace PlayerSpace
         /// <param name="gameTime"></param>
         private void UpdateInput(Vector3 pos, GamePadState gamePadState, GamePadState previousGamePadState, GameTime gameTime)
         {
-            if (GameState.currentState != GameState.STATE_PLAYING)
+            if (GameState.currentState != (int)GameState.STATES.PLAYING)
             {
                 return;
             }
@@ -485,7 +485,7 @@ namespace PlayerSpace
             lives--;
             if (lives <= 0 && continues>=1)
             {
-                GameState.currentState = GameState.STATE_GAMEOVERCONTINUE;
+                GameState.currentState = (int)GameState.STATES.CONTINUE;
                 GameState.currentStateTimeOut = 10.0f;
             }
             else if (lives <= 0 && continues <= 0)
